@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 using DigitizerEngine;
@@ -380,7 +381,7 @@ namespace DigitizerEngine
 		}
 
 		/// <summary>
-		/// Runs cmd with no timeout, so the call blocks until ExeDiag returns.
+		/// Runs cmd keeping every reply line (Timeout.Infinite), so value gets the whole reply.
 		/// </summary>
 		public short RunDiagCmd(string cmd,ref string value,bool getXml)
 		{
@@ -422,6 +423,71 @@ namespace DigitizerEngine
 			value1[0]= value1[0].Trim();
 			return value1[0];
 
+		}
+
+		/// <summary>
+		/// Reads the capabilities from the digitizer's "83" reply, one "name = values" line for
+		/// each capText name and for Current IT, Cup feeder, Max length and Seed. False when the
+		/// digitizer does not answer.
+		/// </summary>
+		public bool FillDigitizerCap()
+		{
+			string value = null;
+			Info info = Info.Instance;
+			if (RunDiagCmd("83", ref value, true) != 6)
+				return false;
+
+			foreach (string line in value.Split('\n'))
+			{
+				string[] items = info.ParseDiagStrings(line.Substring(line.IndexOf('=') + 1));
+				// Skips the closing "Capabilities: Passed" line and values that are not numbers.
+				if (items.Length == 0 || !info.IsNumber(items[0]))
+					continue;
+				switch (ParseDiagString(line))
+				{
+					case "Y Resolution":		Numbers(yresolution, items); break;
+					case "X Resolution":		Numbers(xresolution, items); break;
+					case "Intergration time":	Numbers(lineTime, items); break;
+					case "Bit depth":			Numbers(bitdepth, items); break;
+					case "Fractional speed":	Numbers(fracSpeed, items); break;
+					case "Filter download":		filterDownload = Convert.ToUInt16(items[0]); break;
+					case "Boost":				darkEnhance = Convert.ToUInt16(items[0]); break;
+					case "Full width":			fullWidth = Convert.ToUInt16(items[0]); break;
+					case "Fw download Block":	numFwDnldBlocks = Convert.ToUInt16(items[0]); break;
+					case "Number of camera":	mNumOfCams = Convert.ToUInt16(items[0]); break;
+					case "Max pixel":			mMaxPixel = Convert.ToUInt16(items[0]); break;
+					case "Active pixel cam":	mActivePixelCam = Convert.ToUInt16(items[0]); break;
+					case "Scan pixel cam":		mScanPixelCam = Convert.ToUInt16(items[0]); break;
+					case "Optical resolution":	mOpticalResolution = Convert.ToUInt16(items[0]); break;
+					case "Number of film":		numFilms = Convert.ToUInt16(items[0]); break;
+					case "Backup film":			backupFilm = Convert.ToUInt16(items[0]); break;
+					case "Cup feeder":			cupFeeder = Convert.ToUInt16(items[0]); break;
+					case "Real full width":		realFullWidth = Convert.ToDouble(items[0], CultureInfo.InvariantCulture); break;
+					case "Max length":			maxLength = Convert.ToDouble(items[0], CultureInfo.InvariantCulture); break;
+					case "Current IT":			currentIT = Convert.ToInt32(items[0]); break;
+					case "Seed":				seed = Convert.ToUInt16(items[0], 16); break;
+				}
+			}
+			Range(yresolution, ref minRes, ref maxRes);
+			Range(bitdepth, ref minBitdepth, ref maxBitdepth);
+			return true;
+		}
+
+		private void Numbers(ArrayList list, string[] items)
+		{
+			list.Clear();
+			foreach (string item in items)
+				list.Add(Convert.ToInt32(item));
+		}
+
+		private void Range(ArrayList list, ref int min, ref int max)
+		{
+			ArrayList sorted = new ArrayList(list);
+			sorted.Sort();
+			if (sorted.Count == 0)
+				return;
+			min = (int)sorted[0];
+			max = (int)sorted[sorted.Count - 1];
 		}
 
 	}

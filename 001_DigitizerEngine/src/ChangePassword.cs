@@ -1,10 +1,28 @@
 using System;
+using System.Runtime.InteropServices;
+using System.Text;
 
 namespace DigitizerEngine
 {
 	internal partial class StringConvertor : StringConvertorBase
     {
 		protected String m_String;
+
+		/// <summary>
+		/// Makes a native ASCII copy of s, s.Length bytes, read through NativeCharPtr as byte*.
+		/// </summary>
+		public StringConvertor(string s)
+		{
+			m_String = s;
+			m_nLen = s.Length;
+			if (m_nLen == 0)
+				return;
+			unsafe
+			{
+				m_CharPtr = (char*)Marshal.AllocHGlobal(m_nLen);
+				Marshal.Copy(Encoding.ASCII.GetBytes(s), 0, (IntPtr)m_CharPtr, m_nLen);
+			}
+		}
 
          override public string ToString()
          {

@@ -391,7 +391,7 @@ namespace DigitizerEngine
         private short CheckScanResolution(int resolution)
         {
             // Both axes are checked against the Y resolution list only.
-            foreach (object obj2 in (Array)objCap.Yresolution)
+            foreach (object obj2 in objCap.Yresolution.ToArray())
             {
                 if (resolution == Convert.ToInt16(obj2))
                 {
@@ -497,7 +497,7 @@ namespace DigitizerEngine
 
         public short CheckScanBitdept(int bitdepth)
         {
-            foreach (object obj2 in (Array)objCap.Bitdepth)
+            foreach (object obj2 in objCap.Bitdepth.ToArray())
             {
                 if (bitdepth == Convert.ToInt16(obj2))
                 {
@@ -513,7 +513,7 @@ namespace DigitizerEngine
         {
             string str = null;
             // If Tables is empty, str stays null and the message shows an empty table name.
-            foreach (object obj2 in (Array)objInfo.Tables)
+            foreach (object obj2 in objInfo.Tables.ToArray())
             {
                 str = Enum.GetName(typeof(LUTTABLE), table);
                 if (str == obj2.ToString())

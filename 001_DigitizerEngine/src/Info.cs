@@ -161,6 +161,56 @@ namespace DigitizerEngine
         {
             return Char.IsNumber(value.ToCharArray()[0]);
         }
+
+        /// <summary>
+        /// Reads the digitizer's version information ("80") and user options ("81"), lines of
+        /// "name = value", keeps the capabilities reply ("83") as text, then derives Model. Run
+        /// FillDigitizerCap first: the model depends on the real full width. False when the
+        /// digitizer does not answer.
+        /// </summary>
+        public bool FillDigitizerInfo()
+        {
+            Capability cap = Capability.Instance;
+            string version = null;
+            string options = null;
+            if (cap.RunDiagCmd("80", ref version, true) != 6 || cap.RunDiagCmd("81", ref options, true) != 6
+                || cap.RunDiagCmd("83", ref this.capabilities, true) != 6)
+                return false;
+
+            foreach (string line in (version + "\n" + options).Split('\n'))
+            {
+                string item = line.Substring(line.IndexOf('=') + 1).Trim();
+                switch (ParseDiagString(line))
+                {
+                    case "Kernel":       this.kernel = item; break;
+                    case "Hardware":     this.hw = item; break;
+                    case "Elan":         this.fw = item; break;
+                    case "DSP":          this.dspFw = item; break;
+                    case "MCB":          this.motorBdFw = item; break;
+                    case "FPGA":         this.fpgaVer = item; break;
+                    case "LUT":          this.lutVer = item; break;
+                    case "Seed":         this.seed = item; break;
+                    case "ModelName":    this.modelName = item; break;
+                    case "SerialNo":     this.serialNo = item; break;
+                    case "SerialRange":  this.serialRange = item; break;
+                    case "HwDrvConfig":  this.hwDrvConfig = item; break;
+                    case "Feeder":       this.feeder = item; break;
+                    case "FeederType":   this.feederType = item; break;
+                    case "FeederSN":     this.feederSN = item; break;
+                    case "LampType":     this.lampType = item; break;
+                    case "LampModule":   this.lampModule = item; break;
+                    case "ArrayBoard":   this.arrayBoard = item; break;
+                    case "Tables":       this.tables = new ArrayList(ParseDiagStrings(item)); break;
+                    case "CorePassword": this.corePassword = item; break;
+                    case "ExtPassword":  this.extPassword = item; break;
+                    case "CurExposure":  this.curExposure = item; break;
+                }
+            }
+            this.password = this.corePassword + this.extPassword;
+            this.toolkitVer = typeof(Module1).Assembly.GetName().Version.ToString();
+            DigitizerModel();
+            return true;
+        }
         [XmlElementAttribute(ElementName = "LampType")]
         public string LampType 
         {

@@ -60,7 +60,29 @@ namespace DigitizerEngine
 		load,
 		nofilm,
 		eject,
-		download
+		download,
+		diagnostic,
+		setLamp,
+		login,
+		logout,
+		waitingkey,
+		powerreset,
+		setIT,
+		unloadMedia,
+		scan,
+		busy,
+		offline,
+		INITIAL,
+		INITIALIZE_FAIL,
+		HWPROCESS,
+		USBBULKEXCHANGEPROCESS,
+		USBCONTROLEXCHANGEPROCESS,
+		BUWARMUPPROCESS,
+		REQUIREMENTCHECK,
+		WAITING,
+		PACKAGEAVAILABLE,
+		RUNINGTASKS,
+		GENERALDIAGNOSTIC
 	}
 
 

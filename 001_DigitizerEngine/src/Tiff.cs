@@ -319,6 +319,7 @@ namespace DigitizerEngine
 
 					if (!this.ReadTifHeader())
 					{
+						this.CloseImage();
 						return false;
 					}
 					
@@ -351,6 +352,7 @@ namespace DigitizerEngine
 					this.mReadByte = readByte;
 					// Read may return fewer bytes than requested; the return value is not checked.
 					this.imageReader.Read(readByte,0,readCount);
+					this.CloseImage();
 					
 					Console.WriteLine("width\t\t= {0}", this.mWidth);
 					Console.WriteLine("length\t\t= {0}", this.mLength);

@@ -272,8 +272,11 @@ namespace Digitizer_Tool {
         }
 
         private void DigitizerConnectionTroubleShoot_FontChanged(object sender, EventArgs e) {
-            // Fixes the font whatever font the parent passes down.
-            Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            // Fixes the font whatever font the parent passes down; setting an equal font again
+            // would raise this event again under Mono.
+            Font font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            if (!font.Equals(Font))
+                Font = font;
         }
     }
 }

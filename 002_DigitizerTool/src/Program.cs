@@ -50,7 +50,7 @@ namespace Digitizer_Tool
             // the value itself is not used.
             try
             {
-                string windowLocation = Settings.Default.WindowLocation;
+                string windowLocation = Settings.Default.WindowLocation.ToString();
             }
             catch (ConfigurationErrorsException)
             {
