@@ -54,7 +54,7 @@ namespace DigitizerEngine
 				es.SetNewState(this, ENGINE_STATE.error, string.Format("Cannot find the {0} code file {1}", part, fileName));
 				return 9;
 			}
-			es.SetNewState(this, ENGINE_STATE.download, string.Format("Downloading {0} code . . .", part));
+			es.SetNewState(this, ENGINE_STATE.USBBULKEXCHANGEPROCESS, string.Format("Downloading {0} code . . .", part));
 			short result = Module1.downloadImage(part, File.ReadAllBytes(fileName));
 			if (result == 0 && relayed)
 			{

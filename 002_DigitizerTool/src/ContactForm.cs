@@ -275,7 +275,9 @@ namespace Digitizer_Tool
         {
             try
             {
-                Process.Start(Report.Instance.PdfFile);
+                Process pdf = new Process();
+                pdf.StartInfo.FileName = Report.Instance.PdfFile;
+                Report.ShellOpen(pdf);
             }
             catch (Exception ex)
             {

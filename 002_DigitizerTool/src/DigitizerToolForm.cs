@@ -1460,7 +1460,7 @@ namespace Digitizer_Tool
             // than a specific file.
             pdf.StartInfo.FileName = SpecialDirectories.MyDocuments + "\\Film Digitizer\\Report\\";
             pdf.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
-            pdf.Start();
+            Report.ShellOpen(pdf);
 
             if (mailSeverExit)
                 OnSendReport(this, null);

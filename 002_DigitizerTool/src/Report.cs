@@ -496,6 +496,21 @@ namespace Digitizer_Tool
         }
 
         //
+        // Open a folder or a document with the desktop's program for it; under Mono a folder
+        // can't be opened through the shell, so there xdg-open is asked
+        //
+        public static void ShellOpen(System.Diagnostics.Process process)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                process.StartInfo.Arguments = "\"" + process.StartInfo.FileName.Replace('\\', '/') + "\"";
+                process.StartInfo.FileName = "xdg-open";
+                process.StartInfo.UseShellExecute = false;
+            }
+            process.Start();
+        }
+
+        //
         // Clean up all files associated a xxx.pdf file
         //
         public void CleanUp()
@@ -511,7 +526,7 @@ namespace Digitizer_Tool
             }
             try
             {
-                File.Delete(AttachmentDir + "report.fo");
+                File.Delete(AttachmentDir + "Report.fo");
             }
             catch (IOException)
             {

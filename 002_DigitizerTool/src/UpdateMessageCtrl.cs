@@ -132,12 +132,12 @@ namespace Digitizer_Tool
             statusCtrl = new StatusCtrl();
             SuspendLayout();
             labelTitle.Location = new Point(0, 3);
-            labelTitle.Size = new Size(160, 17);
-            labelBefore.Location = new Point(160, 3);
-            labelBefore.Size = new Size(90, 17);
-            labelAfter.Location = new Point(250, 3);
-            labelAfter.Size = new Size(90, 17);
-            statusCtrl.Location = new Point(340, 0);
+            labelTitle.Size = new Size(150, 17);
+            labelBefore.Location = new Point(150, 3);
+            labelBefore.Size = new Size(80, 17);
+            labelAfter.Location = new Point(230, 3);
+            labelAfter.Size = new Size(80, 17);
+            statusCtrl.Dock = DockStyle.Right;
             BackColor = Color.White;
             ForeColor = Color.DarkBlue;
             Controls.Add(labelTitle);

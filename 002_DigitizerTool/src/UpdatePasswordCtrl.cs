@@ -93,14 +93,14 @@ namespace Digitizer_Tool
             SuspendLayout();
             labelPasscode.Name = "labelPasscode";
             labelPasscode.Location = new Point(0, 5);
-            labelPasscode.Size = new Size(130, 17);
+            labelPasscode.Size = new Size(120, 17);
             labelPasscode.Text = "New passcode:";
             textPasscode.Name = "textPasscode";
-            textPasscode.Location = new Point(130, 2);
-            textPasscode.Size = new Size(200, 21);
+            textPasscode.Location = new Point(120, 2);
+            textPasscode.Size = new Size(180, 21);
             textPasscode.TextChanged += new EventHandler(textPasscode_TextChanged);
             textPasscode.KeyDown += new KeyEventHandler(textPasscode_KeyDown);
-            statusCtrl.Location = new Point(340, 2);
+            statusCtrl.Dock = DockStyle.Right;
             BackColor = Color.White;
             ForeColor = Color.DarkBlue;
             Controls.Add(labelPasscode);

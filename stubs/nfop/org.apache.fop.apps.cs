@@ -50,11 +50,11 @@ namespace org.apache.fop.apps
                         throw new Exception("fop failed: " + error);
                 }
 
-                stream.Write(System.IO.File.ReadAllBytes(pdf));
+                stream.Write(File.ReadAllBytes(pdf));
             }
             finally
             {
-                System.IO.File.Delete(pdf);
+                File.Delete(pdf);
             }
         }
     }
