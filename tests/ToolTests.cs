@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -232,6 +234,74 @@ namespace DigitizerTests
             Call(step2.Parent, "step2_Click", step2, EventArgs.Empty);
             Assert.True(Pump(() => Field(form, "packageForm") != null));
             Assert.Equal("335000", Find(form, "digitizerSN").Text);
+        }
+
+        [Fact]
+        public void NextWritesThePdfAndTheZipThenMailsTheReport()
+        {
+            string outbox = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(outbox);
+            Environment.SetEnvironmentVariable("DIGITIZER_OUTBOX", outbox);
+            try
+            {
+                Open(MainTask.status);
+                Start();
+                Assert.True(Pump(() => Find(form, "btnContactForm").Visible));
+                Call(form, "btnContactForm_Click", form, EventArgs.Empty);
+                Control contact = (Control)Field(form, "contactForm");
+                Assert.Equal("CAD PRO Advantage", ((TextBox)Field(contact, "txtDigitizerModel")).Text);
+                Assert.False(Find(form, "butSendOpenReport").Visible);
+                ((TextBox)Field(contact, "txtDigitizerSN")).Text = "335000";
+                ((TextBox)Field(contact, "txtContact")).Text = "Pat Lee";
+                ((TextBox)Field(contact, "txtPhone")).Text = "555-0100";
+                ((TextBox)Field(contact, "txtEmail")).Text = "pat@clinic.example";
+                Assert.True(Find(form, "butSendOpenReport").Visible);
+
+                // The reset question that follows a passing status run is answered CANCEL.
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
+                answer.Interval = 200;
+                answer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                        if (open is MessageBoxForm)
+                            open.DialogResult = DialogResult.Cancel;
+                };
+                answer.Start();
+                Call(form, "butSendOpenReport_Click", form, EventArgs.Empty);
+                answer.Stop();
+
+                Report report = Report.Instance;
+                Assert.EndsWith(".pdf", report.PdfFile);
+                Assert.True(File.Exists(report.PdfFile));
+                using (ZipArchive zip = ZipFile.OpenRead(report.ZipAttachment))
+                    Assert.Equal(new string[] { "DigitizerInformation.xml", "SystemInfo.xml", Path.GetFileName(report.PdfFile) },
+                                 zip.Entries.Select(entry => entry.Name).ToArray());
+                Assert.Empty(Directory.GetFiles(report.AttachmentDir, "*.xml"));
+                Assert.Empty(Directory.GetFiles(report.AttachmentDir, "*.fo"));
+                string mail = File.ReadAllText(Directory.GetFiles(outbox)[0]);
+                Assert.Contains("Subject: Film Digitizer Report - 335000", mail);
+                Assert.Contains(report.ZipAttachment.Substring(report.ZipAttachment.LastIndexOf("\\") + 1), mail);
+                Assert.False(form.Visible);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DIGITIZER_OUTBOX", null);
+                Directory.Delete(outbox, true);
+            }
+        }
+
+        [Fact]
+        public void ClosingIsRefusedWhileTheEngineIsBusy()
+        {
+            Open(MainTask.status);
+
+            EngineState.Instance.SetNewState(this, ENGINE_STATE.RUNINGTASKS, "Running a task");
+            form.Close();
+            Assert.True(form.Visible);
+
+            EngineState.Instance.SetNewState(this, ENGINE_STATE.ready, "Task done");
+            form.Close();
+            Assert.False(form.Visible);
         }
 
         [Fact]
