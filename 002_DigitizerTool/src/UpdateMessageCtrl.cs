@@ -70,10 +70,7 @@ namespace Digitizer_Tool
             this.invorker = invorker;
             invorker.AddCommand(command);
 
-            check.SubMessageChange += new Command.MessageHandler(CheckMessageChange);
-            command.StartExeMessageChange += new Command.MessageHandler(StartExeMessageChange);
-            command.ResultMessageChange += new Command.MessageHandler(ResultMessageChange);
-            command.ResultMessageChange += new Command.MessageHandler(packageForm.ResultMessageChange);
+            statusCtrl.FollowTask(packageForm, check, command);
             packageForm.EnableUpdateControl += new PackageForm.RequestTrueFalseHandler(EnableUpdateControl);
         }
 
@@ -93,30 +90,6 @@ namespace Digitizer_Tool
                 case "Feeder": return info.Feeder;
                 default: return "";
             }
-        }
-
-        private void CheckMessageChange(object sender, MessageEventArgs e)
-        {
-            statusCtrl.PfLable = e.PfLable;
-            statusCtrl.Status = e.CheckMessage;
-        }
-
-        // The command's events come from the task thread.
-        private void StartExeMessageChange(object sender, MessageEventArgs e)
-        {
-            EngineState.Instance.SetNewState(this, ENGINE_STATE.RUNINGTASKS, string.Format("Running {0} {1} . . .", labelTitle.Text, labelAfter.Text));
-            BeginInvoke((MethodInvoker)delegate { statusCtrl.ActiveWaitCircle = true; });
-        }
-
-        private void ResultMessageChange(object sender, MessageEventArgs e)
-        {
-            BeginInvoke((MethodInvoker)delegate
-            {
-                statusCtrl.ActiveWaitCircle = false;
-                statusCtrl.PfLable = e.PfLable;
-                statusCtrl.Status = e.PfLable ? "valid" : "invalid";
-                statusCtrl.ShowStatus = true;
-            });
         }
 
         private void EnableUpdateControl(object sender, TrueFalseEventArgs e)

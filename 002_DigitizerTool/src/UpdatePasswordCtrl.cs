@@ -23,10 +23,7 @@ namespace Digitizer_Tool
             InitializeComponent();
             invorker.AddCommand(command);
 
-            check.SubMessageChange += new Command.MessageHandler(CheckMessageChange);
-            command.StartExeMessageChange += new Command.MessageHandler(StartExeMessageChange);
-            command.ResultMessageChange += new Command.MessageHandler(ResultMessageChange);
-            command.ResultMessageChange += new Command.MessageHandler(packageForm.ResultMessageChange);
+            statusCtrl.FollowTask(packageForm, check, command);
             packageForm.EnableUpdateControl += new PackageForm.RequestTrueFalseHandler(EnableUpdateControl);
         }
 
@@ -54,30 +51,6 @@ namespace Digitizer_Tool
             e.ButtonRequest = buttonRequest;
             if (handler != null)
                 handler(this, e);
-        }
-
-        private void CheckMessageChange(object sender, MessageEventArgs e)
-        {
-            statusCtrl.ShowStatus = true;
-            statusCtrl.PfLable = e.PfLable;
-            statusCtrl.Status = e.CheckMessage;
-        }
-
-        // The command's events come from the task thread.
-        private void StartExeMessageChange(object sender, MessageEventArgs e)
-        {
-            BeginInvoke((MethodInvoker)delegate { statusCtrl.ActiveWaitCircle = true; });
-        }
-
-        private void ResultMessageChange(object sender, MessageEventArgs e)
-        {
-            BeginInvoke((MethodInvoker)delegate
-            {
-                statusCtrl.ActiveWaitCircle = false;
-                statusCtrl.PfLable = e.PfLable;
-                statusCtrl.Status = e.PfLable ? "valid" : "invalid";
-                statusCtrl.ShowStatus = true;
-            });
         }
 
         private void EnableUpdateControl(object sender, TrueFalseEventArgs e)
