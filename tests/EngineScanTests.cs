@@ -13,9 +13,15 @@ namespace DigitizerTests
     [Collection("Digitizer")]
     public class EngineScanTests : SimulatedDigitizerTest
     {
-        [Fact]
-        public void TiffWrittenThroughScanEventsReadsBack()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("ru-RU")] // a long date that is not ASCII
+        public void TiffWrittenThroughScanEventsReadsBack(string culture)
         {
+            System.Globalization.CultureInfo before = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(culture);
+            Tiff tiff = new Tiff();
+            System.Threading.Thread.CurrentThread.CurrentCulture = before;
             Scan scan = Scan.Instance;
             scan.mWidth = 6;
             scan.mLength = 4;
@@ -24,7 +30,7 @@ namespace DigitizerTests
             scan.mBitcount = 2;
             scan.mImageDescription = "Test scan";
             string file = Path.GetTempFileName();
-            Assert.True(new Tiff().Create("EngineTests", file));
+            Assert.True(tiff.Create("EngineTests", file));
             for (int i = 0; i < scan.readByte.Length; i++)
                 scan.readByte[i] = (byte)(i * 7);
             scan.ReportProgress(this, (uint)scan.readByte.Length, 24, 0, 0);
@@ -35,7 +41,57 @@ namespace DigitizerTests
             Assert.True(back.Read(file));
             Assert.Equal(new[] { 6, 3, 16, 300, 2 }, new[] { back.Width, back.Length, back.Bitdepth, back.Resolution, back.Bitcount });
             Assert.Equal(scan.readByte.Take(36), back.ReadByte);
+            // The directory's tags in ascending order, as TIFF readers expect.
+            byte[] bytes = File.ReadAllBytes(file);
+            ushort[] tags = Enumerable.Range(0, BitConverter.ToUInt16(bytes, 8)).Select(i => BitConverter.ToUInt16(bytes, 10 + 12 * i)).ToArray();
+            Assert.Equal(tags.OrderBy(t => t), tags);
             File.Delete(file);
+        }
+
+        [Fact]
+        public void BmpSavesEachScanToItsOwnFile()
+        {
+            Scan scan = Scan.Instance;
+            scan.mWidth = 6; // rows of 6 bytes, not a multiple of four
+            scan.mLength = 4;
+            scan.Bitdepth = 8;
+            scan.mBitcount = 1;
+            string eight = Path.GetTempFileName(), sixteen = Path.GetTempFileName();
+            Assert.True(new Bmp().Create("EngineTests", eight));
+            System.Runtime.InteropServices.Marshal.Copy(Enumerable.Range(0, 24).Select(i => (byte)(i * 10)).ToArray(), 0, scan.Scan0, 24);
+            scan.ScanDone(this, 3);
+            Assert.Equal(new[] { 6, 3, 70 }, Pixels(eight, 1, 1));
+            File.Delete(eight);
+
+            scan.Bitdepth = 16;
+            scan.mBitcount = 2;
+            Assert.True(new Bmp().Create("EngineTests", sixteen));
+            System.Runtime.InteropServices.Marshal.Copy(Enumerable.Range(0, 48).Select(i => (byte)(i * 5)).ToArray(), 0, scan.Scan0, 48);
+            scan.ScanDone(this, 4);
+            Assert.Equal(new[] { 6, 4, 45 }, Pixels(sixteen, 4, 0)); // sample 4 is 40, 45: its high byte
+            Assert.False(File.Exists(eight)); // the first Bmp was done with its scan
+            File.Delete(sixteen);
+        }
+
+        /// <summary>
+        /// Width, height and the grey value at x, y of a BMP file.
+        /// </summary>
+        private static int[] Pixels(string file, int x, int y)
+        {
+            using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(file))
+            {
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Bmp, image.RawFormat);
+                return new[] { image.Width, image.Height, image.GetPixel(x, y).R };
+            }
+        }
+
+        [Fact]
+        public void EachDiagnosticReplyKeepsItsOwnLines()
+        {
+            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(ReceiveDiagLines));
+            ReceiveDiagLines first = (ReceiveDiagLines)serializer.Deserialize(new StringReader("<ReceiveDiagLines><line>A</line></ReceiveDiagLines>"));
+            serializer.Deserialize(new StringReader("<ReceiveDiagLines><line>B</line></ReceiveDiagLines>"));
+            Assert.Equal(new[] { "A" }, first.Line);
         }
 
         [Fact]

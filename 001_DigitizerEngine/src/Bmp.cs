@@ -25,6 +25,7 @@ namespace DigitizerEngine
 		private String mSoftware;
 		private String mDateTime;
 		private String mHostComputer; //必要tag
+		private String mFile;
 
 
 		public Bmp()
@@ -50,12 +51,11 @@ namespace DigitizerEngine
 			this.mSoftware = "";
 			this.mDateTime = stDate.ToLongDateString() + " " + stDate.ToLongTimeString();
 			this.mHostComputer = winInfo.WinVer;
-
-			scan.UpdateScanDone += new Scan.ScanEventHandler(UpdateScanDone);
 		}
 		/// <summary>
-		/// Allocates unmanaged memory the scanner fills through Scan0 and wraps it in a Bitmap
-		/// without copying; the buffer must outlive the bitmap. The file argument is not used.
+		/// Allocates unmanaged memory the scanner fills through Scan0, rows of width samples one
+		/// after another, and an 8-bit grey Bitmap that UpdateScanDone copies them into and saves
+		/// as file. The Scan done event reaches this Bmp from here until the scan is done.
 		/// </summary>
 		private bool Create(string file)
 		{
@@ -64,31 +64,24 @@ namespace DigitizerEngine
 				Scan scan = Scan.Instance;
 				IntPtr buffer = Marshal.AllocHGlobal(this.mBitcount * this.mWidth * this.mLength);
 				scan.Scan0 = buffer;
-				int bitcount = this.mBitcount;
-				PixelFormat format;
+				this.mFile = file;
+				scan.UpdateScanDone += new Scan.ScanEventHandler(UpdateScanDone);
 
-				// One byte per sample maps to 8-bit indexed, anything else to 16-bit grayscale;
-				// stride is width times bytes per sample.
-				if (bitcount == 1)
-					format = PixelFormat.Format8bppIndexed;
-				else
-					format = PixelFormat.Format16bppGrayScale;
+				// The bitmap keeps its own rows, which GDI+ pads to four bytes; 8-bit indexed is the
+				// grey format it can both crop and save.
                 int width = this.mWidth;	
-				Bitmap bmp = new Bitmap(width, this.mLength, width * bitcount, format, scan.Scan0);
+				Bitmap bmp = new Bitmap(width, this.mLength, PixelFormat.Format8bppIndexed);
 				this.image = bmp;
 				
 				ColorPalette palette = bmp.Palette;
 				// Indexed bitmaps need a grey ramp palette; the palette must be reassigned for the
 				// change to take effect.
-				if (this.mBitcount == 1)
+				for (int i = 0; i < palette.Entries.Length; ++i)
 				{
-					for (int i = 0; i < palette.Entries.Length; ++i)
-					{
-						Color c = Color.FromArgb(i, i, i);
-						palette.Entries[i] = c;
-					}
-					image.Palette = palette;
+					Color c = Color.FromArgb(i, i, i);
+					palette.Entries[i] = c;
 				}
+				image.Palette = palette;
 				return true;
 			}
 		}
@@ -139,6 +132,8 @@ namespace DigitizerEngine
 			{
 				scan = Scan.Instance;
 				Marshal.FreeHGlobal(scan.Scan0);
+				scan.Scan0 = IntPtr.Zero;
+				this.image.Dispose();
 			}
 			catch(Exception e)
 			{
@@ -151,26 +146,41 @@ namespace DigitizerEngine
 
 		/// <summary>
 		/// Crops to the real scanned length before saving, so rows past it in the buffer are
-		/// dropped.
+		/// dropped. Samples of two bytes, low byte first, keep their top eight bits.
 		/// </summary>
 		private void UpdateScanDone(object sender, ScanBufferEventArgs e)
 		{
+			Scan.Instance.UpdateScanDone -= new Scan.ScanEventHandler(UpdateScanDone);
 			try
 			{
 				int length = e.mLength;
 				this.mLength = length;
 				
 				Rectangle rect = new Rectangle(0,0,image.Width, length);
+				BitmapData data = image.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+				unsafe
+				{
+					byte* sample = (byte*)Scan.Instance.Scan0;
+					for (int y = 0; y < length; y++)
+					{
+						byte* row = (byte*)data.Scan0 + y * data.Stride;
+						for (int x = 0; x < this.mWidth; x++, sample += this.mBitcount)
+							row[x] = this.mBitcount == 1 ? *sample : (byte)((sample[0] | sample[1] << 8) >> (this.Bitdepth - 8));
+					}
+				}
+				image.UnlockBits(data);
 				
-				Bitmap newImage = image.Clone(rect,image.PixelFormat);
-                newImage.Save(@"C:\ScantoBmp.bmp");
+				using (Bitmap newImage = image.Clone(rect,image.PixelFormat))
+					newImage.Save(this.mFile, ImageFormat.Bmp);
                 
 			}
 			catch(Exception ex)
 			{
 				Console.Error.WriteLine(	"DigitizerEngine::Bmp::UpdateScanDone: {0}",
 											ex.Message	);
+				EngineState.Instance.SetNewState(this, ENGINE_STATE.error, "The scan could not be saved as " + this.mFile + ": " + ex.Message);
 			}
+			this.CloseImage();
 		}
 	}
 }

@@ -51,10 +51,13 @@ namespace DigitizerEngine
                 case 6:
                     break;
 
+                // The sense condition is read under -1, then ErrorCode gets its own code back.
                 default: {
+                        short code = this.ErrorCode;
                         string str = this.GetGartedorErrorCode();
                         this.ErrorCode = -1;
                         string str2 = this.GetGartedorErrorCode();
+                        this.ErrorCode = code;
                         this.s_errorMsg = string.Format("{0}\n{1}\n{2}", title, str, str2);
                         break;
                     }
@@ -253,12 +256,11 @@ namespace DigitizerEngine
             {
                 return num;
             }
-            DigScan.setResolution((ushort)resolution);
+            if ((num = DigScan.setResolution((ushort)resolution)) != 0)
+                return num;
             if ((cmdError.ErrorCode = DigScan.initScanner()) != 0)
             {
                 objState.SetNewState(this, ENGINE_STATE.error, cmdError.ErrorMsg("initScanner"));
-                // ErrorMsg(string) sets ErrorCode to -1 for any code other than 0 or 6. So this
-                // returns -1, not the code that initScanner gave.
                 return cmdError.ErrorCode;
             }
             // For this diagnostic call, 6 is the success value, not 0. Any other result is passed
@@ -533,10 +535,13 @@ namespace DigitizerEngine
             {
                 return num;
             }
-            DigScan.setResolution((ushort)this.mResolution);
+            if ((num = DigScan.setResolution((ushort)this.mResolution)) != 0)
+                return num;
             // Casting to ushort wraps negative or oversized values instead of rejecting them.
-            DigScan.setOffset((ushort)this.mXoffset, (ushort)this.mYoffset);
-            DigScan.setPixelSize((ushort)this.mWidth, (ushort)this.mLength);
+            if ((num = DigScan.setOffset((ushort)this.mXoffset, (ushort)this.mYoffset)) != 0)
+                return num;
+            if ((num = DigScan.setPixelSize((ushort)this.mWidth, (ushort)this.mLength)) != 0)
+                return num;
             // The setScanMode result is returned only if initScanner then succeeds.
             num = DigScan.setScanMode(this.mScanmode);
             if ((cmdError.ErrorCode = DigScan.initScanner()) != 0)

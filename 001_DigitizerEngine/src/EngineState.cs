@@ -49,6 +49,7 @@ namespace DigitizerEngine
 			if(cdkey == null)
 				cdkey = Registry.CurrentUser.CreateSubKey(subkey);
 			cdkey.SetValue("Status",msg);
+			cdkey.Close();
 			
 
 			StateEventArgs states=new StateEventArgs(s,msg);

@@ -7,10 +7,7 @@ namespace DigitizerEngine
     [Serializable()]
     public class ReceiveDiagLines
     {
-        /// <summary>
-        /// Static, so every instance shares one list, and each constructor call replaces it.
-        /// </summary>
-        private static List<string> line;
+        private List<string> line;
         private ReceiveDiagLines()
         {
             line = new List<string>();

@@ -72,7 +72,7 @@ namespace DigitizerEngine
                     statusTitle = "WAIT";
                     break;
                 case ENGINE_STATE.nofilm:
-                    statusTitle = "ERRRO";
+                    statusTitle = "ERROR";
                     break;
                 case ENGINE_STATE.eject:
                     statusTitle = "WAIT";

@@ -67,10 +67,6 @@ namespace DigitizerEngine
 		private string mDateTime;
 		private string mHostComputer; //必要tag		
 
-		/// <summary>
-		/// Subscribes to the singleton Scan events, so every Tiff instance receives buffer and done
-		/// notifications until unsubscribed.
-		/// </summary>
 		public Tiff()
 		{
 			Scan scan = Scan.Instance;
@@ -99,9 +95,6 @@ namespace DigitizerEngine
 			this.mSoftware = "";
 			this.mDateTime = stDate.ToLongDateString() + " " + stDate.ToLongTimeString();
 			this.mHostComputer = winInfo.WinVer;
-
-			scan.UpdateScanBuffer += new Scan.ScanEventHandler(UpdateScanBuffer);
-			scan.UpdateScanDone += new Scan.ScanEventHandler(UpdateScanDone);
 		}	
 		#region Create a tif file with some parameters
 		public void ImageParameters(int resolution, int width, int length, int bitdepth)
@@ -121,7 +114,7 @@ namespace DigitizerEngine
 		/// <summary>
 		/// Writes header, directory and all out-of-line values up front; pixel data then arrives
 		/// through UpdateScanBuffer and lands at mStripOffset, so nothing else may be written in
-		/// between.
+		/// between. The Scan events reach this Tiff from here until the scan is done.
 		/// </summary>
 		unsafe private bool Create(string file)
 		{
@@ -132,6 +125,8 @@ namespace DigitizerEngine
 			// Scan buffer sized bytes-per-sample times width times length, e.g. 2 * 1000 * 1500 =
 			// 3,000,000 bytes for 16-bit samples.
 			scan.readByte = new byte[this.mBitcount * this.mWidth * this.mLength];
+			scan.UpdateScanBuffer += new Scan.ScanEventHandler(UpdateScanBuffer);
+			scan.UpdateScanDone += new Scan.ScanEventHandler(UpdateScanDone);
 
 			try
 			{
@@ -141,7 +136,7 @@ namespace DigitizerEngine
 
 				if (fs.CanWrite)
 				{
-					imageWriter = new BinaryWriter(fs);
+					imageWriter = new BinaryWriter(fs, System.Text.Encoding.ASCII);
 					this.WriteTifHeader();
 
 					// Number of directory entries
@@ -160,8 +155,8 @@ namespace DigitizerEngine
 					// and the 4-byte next-IFD link. All out-of-line values start here.
 					offset = (uint)(sizeof(TiffHdr) + (sizeof(TiffTag)*dirEntries) + sizeof(ushort) + sizeof(uint));
 					
-					// ASCII values are written as one byte per char with no terminator, so string
-					// length equals byte count only for single-byte text.
+					// ASCII values are written as one byte per char with no terminator (the writer
+					// is ASCII, so any other char becomes '?'), so string length equals byte count.
 					uint lgAdditional;//Additional long type offsets
 					lgAdditional	= (uint)(this.mDateTime.Length 
 											+ this.mHostComputer.Length 
@@ -214,6 +209,8 @@ namespace DigitizerEngine
 					this.WriteTifTag(279, Tiff.IFD_LONG, 1, (uint)(this.mBitcount * this.mWidth *  this.mLength)); //nTotalBytes
 					//记录写入的文件位置
 					this.mStripByteCount = (int)fs.Length - 4;
+					this.WriteTifTag(280, Tiff.IFD_SHORT, 1, (uint)this.mMinValue);
+					this.WriteTifTag(281, Tiff.IFD_SHORT, 1, (uint)this.mMaxValue);
 					
 					// Rational记录浮点数据
 					this.WriteTifTag(282, Tiff.IFD_RATIONAL, 1, offset); // XResolution tag value = DPI = Dots Per Inch
@@ -236,10 +233,6 @@ namespace DigitizerEngine
 					this.WriteTifTag(316, Tiff.IFD_ASCII, (uint)this.mHostComputer.Length, offset);
 					offset += (uint)this.mHostComputer.Length;
 
-					// These two tags come after 316 although TIFF expects entries sorted by tag
-					// number.
-					this.WriteTifTag(280, Tiff.IFD_SHORT, 1, (uint)this.mMinValue);
-					this.WriteTifTag(281, Tiff.IFD_SHORT, 1, (uint)this.mMaxValue);
 					// Write next offset
 					uint nextOffset = 0;	
 					try
@@ -252,14 +245,16 @@ namespace DigitizerEngine
 						return false;
 					}
 					//write the additional long type member 
-					this.WriteImageDescription();
-					this.WriteMake();
-					this.WriteModel();
-					this.WriteResolution();
-					this.WriteSoftware();
-					this.WriteDateTime();
-					this.WriteHostComputer();
-					return true;
+					if (this.WriteImageDescription()
+						&& this.WriteMake()
+						&& this.WriteModel()
+						&& this.WriteResolution()
+						&& this.WriteSoftware()
+						&& this.WriteDateTime()
+						&& this.WriteHostComputer())
+						return true;
+					this.CloseImage();
+					return false;
 				}
 				else
 				{
@@ -539,6 +534,9 @@ namespace DigitizerEngine
 		/// </summary>
 		private void UpdateScanDone(object sender, ScanBufferEventArgs e)
 		{
+			Scan scan = Scan.Instance;
+			scan.UpdateScanBuffer -= new Scan.ScanEventHandler(UpdateScanBuffer);
+			scan.UpdateScanDone -= new Scan.ScanEventHandler(UpdateScanDone);
 			try
 			{
 				this.mLength = e.mLength;
