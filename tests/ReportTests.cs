@@ -32,6 +32,7 @@ namespace DigitizerTests
         {
             report.AttachmentDir = attachmentDir;
             report.PdfDir = pdfDir;
+            ToolTests.ForgetClosedWindows();
             Directory.Delete(dir, true);
         }
 
@@ -57,7 +58,7 @@ namespace DigitizerTests
             Assert.Equal("SN - 4.zip", report.ZipAttachment);
 
             report.PdfFile = "013-00128";
-            Assert.Equal(dir + "013-00128 - 1.pdf", report.PdfFile);
+            Assert.Equal(dir + "013-00128 - 8.pdf", report.PdfFile);
         }
 
         [Fact]
@@ -114,6 +115,44 @@ namespace DigitizerTests
             string merged = File.ReadAllText(dir + "MergeReport.xml");
             Assert.Contains("<WinVer>Unix 6</WinVer>", merged);
             Assert.DoesNotContain("DigitizerInformation", merged);
+            Released(dir + "Report.xml");
+            Released(dir + "SystemInfo.xml");
+        }
+
+        [Fact]
+        public void GeneratePdfReleasesItsFilesWhetherFopWorksOrNot()
+        {
+            report.AttachmentDir = dir;
+            report.PdfDir = dir;
+            Settings.Default.AppDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            report.GenerateReportXmlFile("SN");
+            report.MergeXml();
+            report.PdfFile = "SN";
+            report.GeneratePDF();
+            Assert.StartsWith("%PDF", File.ReadAllText(report.PdfFile));
+            Released(dir + "Report.fo");
+            Released(report.PdfFile);
+
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir); // no fop
+            try
+            {
+                report.PdfFile = "SN";
+                Assert.Equal(1, ToolTests.Answering(DialogResult.OK, report.GeneratePDF));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Released(report.PdfFile);
+        }
+
+        /// <summary>
+        /// Fails unless nothing holds file open.
+        /// </summary>
+        private static void Released(string file)
+        {
+            using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]

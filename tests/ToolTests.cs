@@ -39,10 +39,19 @@ namespace DigitizerTests
                 SetField(form, "disableClosing", false);
                 form.Dispose();
             }
-            // Closed windows stay subscribed to the engine's singleton; later tests start clean.
+            ForgetClosedWindows();
+            File.Delete(state);
+        }
+
+        /// <summary>
+        /// Closed windows stay subscribed to the engine's singleton and the idle timer; later tests
+        /// start clean.
+        /// </summary>
+        internal static void ForgetClosedWindows()
+        {
             foreach (string name in new string[] { "UpdateState", "EnableControl", "DisableControl", "previousMessage" })
                 typeof(EngineState).GetField(name, Any).SetValue(EngineState.Instance, null);
-            File.Delete(state);
+            typeof(ApplicationIdleTimer).GetField("applicationIdle", Any).SetValue(null, null);
         }
 
         internal static object Field(object o, string name)
@@ -69,6 +78,29 @@ namespace DigitizerTests
                 Thread.Sleep(20);
             }
             return done();
+        }
+
+        /// <summary>
+        /// Runs action, answering each modal dialog it opens with result; gives how many it answered.
+        /// </summary>
+        internal static int Answering(DialogResult result, Action action)
+        {
+            int answered = 0;
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
+            answer.Interval = 200;
+            answer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                    if (open.Modal && open.Visible)
+                    {
+                        open.DialogResult = result;
+                        answered++;
+                    }
+            };
+            answer.Start();
+            try { action(); }
+            finally { answer.Dispose(); }
+            return answered;
         }
 
         private string SubMessages { get { return form.SubMessageList; } }
@@ -229,10 +261,17 @@ namespace DigitizerTests
             Call(step1.Parent, "step1_Click", step1, EventArgs.Empty);
             Assert.True(Pump(() => step2.Visible));
             Assert.False(step1.Enabled);
-
-            File.Move(state + ".away", state);
+            Control step3 = Find(troubleShoot, "step3");
             Call(step2.Parent, "step2_Click", step2, EventArgs.Empty);
-            Assert.True(Pump(() => Field(form, "packageForm") != null));
+            Assert.True(Pump(() => step3.Visible));
+
+            // Step 3 waits a minute for the digitizer to come back, and the window answers meanwhile.
+            DateTime clicked = DateTime.Now;
+            Call(step3.Parent, "step3_Click", step3, EventArgs.Empty);
+            Assert.True(DateTime.Now - clicked < TimeSpan.FromSeconds(5));
+            File.Move(state + ".away", state);
+            Assert.True(Pump(() => Field(form, "packageForm") != null, 90));
+            Assert.True(DateTime.Now - clicked > TimeSpan.FromSeconds(59));
             Assert.Equal("335000", Find(form, "digitizerSN").Text);
         }
 
@@ -258,17 +297,7 @@ namespace DigitizerTests
                 Assert.True(Find(form, "butSendOpenReport").Visible);
 
                 // The reset question that follows a passing status run is answered CANCEL.
-                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
-                answer.Interval = 200;
-                answer.Tick += delegate
-                {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-                        if (open is MessageBoxForm)
-                            open.DialogResult = DialogResult.Cancel;
-                };
-                answer.Start();
-                Call(form, "butSendOpenReport_Click", form, EventArgs.Empty);
-                answer.Stop();
+                Answering(DialogResult.Cancel, () => Call(form, "butSendOpenReport_Click", form, EventArgs.Empty));
 
                 Report report = Report.Instance;
                 Assert.EndsWith(".pdf", report.PdfFile);
@@ -305,25 +334,48 @@ namespace DigitizerTests
         }
 
         [Fact]
-        public void ReverseOrderOfFourSwapsTheLastTwoBack()
+        public void InvorkerRunsReversedAndJudgesEachRunAfresh()
         {
             ArrayList order = new ArrayList();
             DigitizerInvorker invorker = new DigitizerInvorker();
-            foreach (string name in new string[] { "A", "B", "C", "D" })
-                invorker.AddCommand(new Recorded(name, order));
+            Recorded[] commands = new string[] { "A", "B", "C", "D" }.Select(name => new Recorded(name, order)).ToArray();
+            foreach (Recorded command in commands)
+                invorker.AddCommand(command);
 
             invorker.ReverseOrder();
+            commands[2].Fails = true;
             invorker.ExecuteCommand();
+            Assert.Equal(new object[] { "D", "C", "B", "A" }, order.ToArray());
+            Assert.False(invorker.PassResult);
 
-            Assert.Equal(new object[] { "D", "C", "A", "B" }, order.ToArray());
+            commands[2].Fails = false;
+            invorker.ExecuteCommand();
+            Assert.True(invorker.PassResult);
         }
 
         private class Recorded : Command
         {
             private string name;
             private ArrayList order;
+            public bool Fails;
             public Recorded(string name, ArrayList order) { this.name = name; this.order = order; }
-            public override bool Execute() { order.Add(name); return true; }
+            public override bool Execute() { order.Add(name); if (Fails) passResult = false; return true; }
+        }
+
+        [Fact]
+        public void AnAttachmentFolderThatIsGoneIsReportedWhenTheDigitizerConnects()
+        {
+            form = new DigitizerToolForm();
+            string attachments = Report.Instance.AttachmentDir;
+            Report.Instance.AttachmentDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            try
+            {
+                Assert.Equal(1, Answering(DialogResult.OK, () => form.DigitizerUpdateState(this, new StateEventArgs(ENGINE_STATE.INITIAL, "Connected"))));
+            }
+            finally
+            {
+                Report.Instance.AttachmentDir = attachments;
+            }
         }
 
         [Fact]

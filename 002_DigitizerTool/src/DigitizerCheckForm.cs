@@ -144,29 +144,15 @@ namespace Digitizer_Tool
         public void ReverseOrder()
         {
             arrayCommand.Reverse();
-
-            // For exactly four commands, the full reverse is followed by swapping back the last
-            // two. For example, A,B,C,D becomes D,C,A,B. Any other count gets a plain reverse.
-            if (arrayCommand.Count == 4)
-            {
-                arrayCommand.Reverse(2, 2);
-            }
         }
 
         public bool ExecuteCommand()
         {
-            bool result = true;
-
             passResult = true;
             foreach (Command command in arrayCommand)
             {
-                // Only the first command in the list gets its passResult reset to true here. Later
-                // commands keep whatever value an earlier run left them with.
-                if (result)
-                {
-                    command.passResult = true;
-                    result = false;
-                }
+                // Every command starts the run as passed; only its own mismatch fails it.
+                command.passResult = true;
                 // A command returning false stops the run at once, and the remaining commands are
                 // not executed. A failed check still returns true, and its mismatch is recorded
                 // through passResult instead.

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DigitizerEngine;
 
@@ -161,14 +162,15 @@ namespace Digitizer_Tool {
             OnRefreshDigitizer(null, null);
         }
 
-        private void step3_Click(object sender, EventArgs e) {
+        private async void step3_Click(object sender, EventArgs e) {
             // Keep track of the troubleshooting step performed by user.
             troubleShootStep.Step.Add(step3.Text);
 
             step3.Enabled = false;
             
-            // Wait 1 min - give time for the digitizer to initialize after power it back.
-            Thread.Sleep(60000);
+            // Wait 1 min - give time for the digitizer to initialize after power it back; the
+            // window keeps answering meanwhile.
+            await Task.Delay(60000);
             OnRefreshDigitizer(null, null);
         }
 
@@ -185,6 +187,7 @@ namespace Digitizer_Tool {
             // Blocks the UI until Computer Management is closed; only then is the yes/no question
             // shown.
             pc.WaitForExit();
+            pc.Dispose();
 
             labelStep4.Visible = true;
             checkYes.Visible = true;
@@ -269,6 +272,7 @@ namespace Digitizer_Tool {
 
             PictureForm pf = new PictureForm("Follow the steps described in the diagram.", "Computer Management.bmp"); 
             pf.ShowDialog();
+            pf.Dispose();
         }
 
         private void DigitizerConnectionTroubleShoot_FontChanged(object sender, EventArgs e) {

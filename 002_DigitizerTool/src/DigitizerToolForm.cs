@@ -682,6 +682,8 @@ namespace Digitizer_Tool
             // This must run before the highlighter settings and the connect control below, since
             // it creates rtbMedTech and panelMsg.
             InitializeComponent();
+            // A saved location is kept, not the designer's centring; the first start is centred.
+            if (!loc.IsEmpty) StartPosition = FormStartPosition.Manual;
             // Keywords are keywords
             rtbMedTech.Settings.Keywords.Add("DO NOT");
             rtbMedTech.Settings.Keywords.Add("Warning");
@@ -1109,7 +1111,7 @@ namespace Digitizer_Tool
                 }
                 catch (Exception ex)
                 {
-                    info = "Create DigitizerInformation.xml - " + ex.InnerException.Message;
+                    info = "Create DigitizerInformation.xml - " + (ex.InnerException != null ? ex.InnerException.Message : ex.Message);
                     MessageBox.Show(info, "Film Digitizer Tools", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 finally { if (writer != null) writer.Close(); }
@@ -1300,11 +1302,11 @@ namespace Digitizer_Tool
             int lRet = -1;
             // A non-zero return, or an exception that leaves -1, means mail is treated as
             // unavailable. The report is then opened instead of sent, and the contact text
-            // changes. Uninitialize runs in every case.
+            // changes. Uninitialize runs only after an initialization that succeeded.
             try { lRet = MAPIInitialize((IntPtr)0); }
             catch (Exception)
             { }
-            finally    { MAPIUninitialize(); }
+            finally    { if (lRet == 0) MAPIUninitialize(); }
 
             if (lRet != 0) mailSeverExit = false;
         }
@@ -1368,6 +1370,9 @@ namespace Digitizer_Tool
             g2.ReleaseHdc(dc2);
             Report report = Report.Instance;
             MyImage.Save(report.AttachmentDir + Settings.Default.ScreenCaptureFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+            g2.Dispose();
+            MyImage.Dispose();
+            g1.Dispose();
         }
 
         private void GetWinSystemInfo()

@@ -48,8 +48,10 @@ namespace Digitizer_Tool
         {
             OnStartExeMessageChange(this, null); // Raise a event to show current task running
 
-            // Reset on every run, because each branch below only ever sets it to false.
+            // Reset on every run, because each branch below only ever sets it to false; the lines
+            // start anew, as the earlier run's attachment keeps its own.
             passResult = true;
+            msgContent = new MessageContent();
             string exeMessage = "";
 
             // Param must hold at least one entry, or this throws before any branch runs.
@@ -164,8 +166,6 @@ namespace Digitizer_Tool
 
                 }
 
-                // msgContent is a field, so if the same command runs again, its lines are added to
-                // the lines from the earlier run.
                 curAttachment.MessageContent.Add(msgContent); // Pass error messages
                 AddAttachment(curAttachment);
             }

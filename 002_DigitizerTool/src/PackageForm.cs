@@ -180,6 +180,8 @@ namespace Digitizer_Tool
             package = packageList[cmbOption.SelectedIndex];
             // The old task rows are removed before any check, so a failing check leaves the panel
             // empty.
+            for (int c = panelTask.Controls.Count - 1; c >= 0; c--)
+                panelTask.Controls[c].Dispose();
             panelTask.Controls.Clear();
 
             if (ConditionCheck() == false)
@@ -354,7 +356,7 @@ namespace Digitizer_Tool
                 ShowStartButton(false);
                 OnUpdateMainMessage(this, e);
             }
-            return true;
+            return false;
         }
 
         public void InstructionCheckMessage(object sender, MessageEventArgs e)

@@ -42,15 +42,14 @@ namespace Digitizer_Tool
             }
 
 
-            // Only "password", "update" and "status" set a title below; any other value leaves
-            // messageTitle null.
-            appName = Settings.Default.OpenModule;
-
             // Reading any setting loads the config file, so a missing or broken file throws here;
-            // the value itself is not used.
+            // the location itself is not used.
             try
             {
                 string windowLocation = Settings.Default.WindowLocation.ToString();
+                // Only "password", "update" and "status" set a title below; any other value leaves
+                // messageTitle null.
+                appName = Settings.Default.OpenModule;
             }
             catch (ConfigurationErrorsException)
             {

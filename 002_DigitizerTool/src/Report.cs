@@ -118,11 +118,10 @@ namespace Digitizer_Tool
                 foreach (FileInfo file in directory.GetFiles(pdfFileName))
                 {
                     // 013-00128 - 2.pdf
-                    string[] split = file.Name.Split(new Char [] {'-', '.'}, StringSplitOptions.RemoveEmptyEntries);
+                    string[] split = file.Name.Substring(value.Length).Split(new Char [] {'-', '.'}, StringSplitOptions.RemoveEmptyEntries);
 
-                    // Splits on '-' and '.'. For "013-00128 - 2.pdf" this gives {"013","00128 ","
-                    // 2 ","pdf"}, which is four parts, so the check is skipped. For "SN - 2.pdf"
-                    // it gives {"SN "," 2 ","pdf"}, and split[1] parses to 2.
+                    // Splits what follows the serial number on '-' and '.'. For "013-00128 - 2.pdf"
+                    // or "SN - 2.pdf" this gives {" "," 2 ","pdf"}, and split[1] parses to 2.
                     if (split.Length <= 3)
                     {
                         Int16 count;
@@ -229,6 +228,7 @@ namespace Digitizer_Tool
                 // Report.xml is required; if it is missing, the catch below shows a message and
                 // MergeReport.xml is not written.
                 ds.ReadXml(reader);
+                reader.Close();
 
                 try
                 {
@@ -237,6 +237,7 @@ namespace Digitizer_Tool
                     DataSet dsSysInfo = new DataSet();
 
                     dsSysInfo.ReadXml(readSysInfo);
+                    readSysInfo.Close();
 
                     ds.Merge(dsSysInfo);
                 }
@@ -251,6 +252,7 @@ namespace Digitizer_Tool
                     DataSet dsUsbTree = new DataSet();
 
                     dsUsbTree.ReadXml(readUsbTree);
+                    readUsbTree.Close();
 
                     ds.Merge(dsUsbTree);
                 }
@@ -265,6 +267,7 @@ namespace Digitizer_Tool
                     DataSet dsDigInfo = new DataSet();
 
                     dsDigInfo.ReadXml(_readDigInfo);
+                    _readDigInfo.Close();
 
                     ds.Merge(dsDigInfo);
                 }
@@ -323,21 +326,20 @@ namespace Digitizer_Tool
                 return;
             }
 
+            FileInputStream foFile = null;
+            FileOutputStream outFile = null;
             try
             {
-                FileInputStream foFile = new FileInputStream(attachmentDir + "Report.fo");
+                foFile = new FileInputStream(attachmentDir + "Report.fo");
                 InputSource foFileSrc = new InputSource(foFile);
 
-                FileOutputStream outFile = new FileOutputStream(pdfFile);
+                outFile = new FileOutputStream(pdfFile);
 
                 Driver driver = new Driver(foFileSrc, outFile);
                 driver.setRenderer(Driver.RENDER_PDF);
                 driver.run();
 
-                // The streams are closed only on success; if an exception is thrown, the files
-                // stay open.
                 outFile.flush();
-                outFile.close();
             }
             catch (Exception eTrans)
             {
@@ -345,6 +347,11 @@ namespace Digitizer_Tool
                     MessageBox.Show(eTrans.InnerException.Message);
                 else
                     MessageBox.Show(eTrans.Message);
+            }
+            finally
+            {
+                if (outFile != null) outFile.close();
+                if (foFile != null) foFile.close();
             }
         }
 

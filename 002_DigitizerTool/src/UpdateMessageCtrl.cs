@@ -18,6 +18,7 @@ namespace Digitizer_Tool
 
         private InstructionCommand command;
         private DigitizerInvorker invorker;
+        private PackageForm packageForm;
 
         public string Title
         {
@@ -71,7 +72,15 @@ namespace Digitizer_Tool
             invorker.AddCommand(command);
 
             statusCtrl.FollowTask(packageForm, check, command);
+            this.packageForm = packageForm;
             packageForm.EnableUpdateControl += new PackageForm.RequestTrueFalseHandler(EnableUpdateControl);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && packageForm != null)
+                packageForm.EnableUpdateControl -= new PackageForm.RequestTrueFalseHandler(EnableUpdateControl);
+            base.Dispose(disposing);
         }
 
         /// <summary>

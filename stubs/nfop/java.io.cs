@@ -6,15 +6,22 @@ namespace java.io
     public class FileInputStream
     {
         private string fileName;
+        private FileStream stream;
 
         public FileInputStream(string name)
         {
             if (!File.Exists(name))
                 throw new FileNotFoundException(name + " (No such file or directory)", name);
             fileName = Path.GetFullPath(name);
+            stream = new FileStream(name, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         internal string FileName { get { return fileName; } }
+
+        public void close()
+        {
+            stream.Close();
+        }
     }
 
     public class FileOutputStream
