@@ -30,7 +30,6 @@ namespace DigitizerEngine
 
 		public Bmp()
 		{
-			Scan scan = Scan.Instance;
 			WindowSystemInfo winInfo = WindowSystemInfo.Instance;
 			Info diginfo = Info.Instance;
 
@@ -150,7 +149,8 @@ namespace DigitizerEngine
 		/// </summary>
 		private void UpdateScanDone(object sender, ScanBufferEventArgs e)
 		{
-			Scan.Instance.UpdateScanDone -= new Scan.ScanEventHandler(UpdateScanDone);
+			Scan scan = Scan.Instance;
+			scan.UpdateScanDone -= new Scan.ScanEventHandler(UpdateScanDone);
 			try
 			{
 				int length = e.mLength;
@@ -160,7 +160,7 @@ namespace DigitizerEngine
 				BitmapData data = image.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
 				unsafe
 				{
-					byte* sample = (byte*)Scan.Instance.Scan0;
+					byte* sample = (byte*)scan.Scan0;
 					for (int y = 0; y < length; y++)
 					{
 						byte* row = (byte*)data.Scan0 + y * data.Stride;

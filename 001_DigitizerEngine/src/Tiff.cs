@@ -69,7 +69,6 @@ namespace DigitizerEngine
 
 		public Tiff()
 		{
-			Scan scan = Scan.Instance;
 			WindowSystemInfo winInfo = WindowSystemInfo.Instance;
 			Info diginfo = Info.Instance;
 
