@@ -417,11 +417,11 @@ namespace DigitizerEngine
 		{
 			 
 			//convert diag file to usable formats
-			string [] value1=value.Split(new char[] {'='}, StringSplitOptions.RemoveEmptyEntries);
+			string [] parts=value.Split(new char[] {'='}, StringSplitOptions.RemoveEmptyEntries);
 
 			//remove space i.e. "slowest "
-			value1[0]= value1[0].Trim();
-			return value1[0];
+			parts[0]= parts[0].Trim();
+			return parts[0];
 
 		}
 

@@ -31,10 +31,10 @@ namespace DigitizerEngine
                 // Builds the text from the current code, then again after setting ErrorCode to -1.
                 // ErrorCode is left at -1 when this returns.
                 default: {
-                        string str = this.GetGartedorErrorCode();
+                        string message = this.GetGartedorErrorCode();
                         this.ErrorCode = -1;
-                        string str2 = this.GetGartedorErrorCode();
-                        this.s_errorMsg = string.Format("{0}\n{1}", str, str2);
+                        string sense = this.GetGartedorErrorCode();
+                        this.s_errorMsg = string.Format("{0}\n{1}", message, sense);
                         break;
                     }
             }
@@ -54,11 +54,11 @@ namespace DigitizerEngine
                 // The sense condition is read under -1, then ErrorCode gets its own code back.
                 default: {
                         short code = this.ErrorCode;
-                        string str = this.GetGartedorErrorCode();
+                        string message = this.GetGartedorErrorCode();
                         this.ErrorCode = -1;
-                        string str2 = this.GetGartedorErrorCode();
+                        string sense = this.GetGartedorErrorCode();
                         this.ErrorCode = code;
-                        this.s_errorMsg = string.Format("{0}\n{1}\n{2}", title, str, str2);
+                        this.s_errorMsg = string.Format("{0}\n{1}\n{2}", title, message, sense);
                         break;
                     }
             }
@@ -67,74 +67,74 @@ namespace DigitizerEngine
 
         public string GetConditionString(int ascascq)
         {
-            int num;
-            string str2 = null;
-            string str = string.Format("{0:X}", ascascq);
+            int i;
+            string text = null;
+            string condition = string.Format("{0:X}", ascascq);
             // The argument holds asc in its high byte and ascq in its low byte. For example,
             // 0x2602 becomes 0x260200, which matches 0x5260200 "Illegal parameter" first. Entries
             // with a different last byte, such as 0x5260201, are never reached this way.
-            uint num2 = (uint)(ascascq << 8);
-            for (num = 0; num < ScannerErrors.Length; num++)
+            uint code = (uint)(ascascq << 8);
+            for (i = 0; i < ScannerErrors.Length; i++)
             {
-                if (num2 == (ScannerErrors[num].code & 0xffff00))
+                if (code == (ScannerErrors[i].code & 0xffff00))
                 {
-                    str2 = string.Format("{0}: {1}", str, ScannerErrors[num].Message);
+                    text = string.Format("{0}: {1}", condition, ScannerErrors[i].Message);
                     break;
                 }
             }
             // The loop runs off the end only when nothing matched.
-            if (num == ScannerErrors.Length)
+            if (i == ScannerErrors.Length)
             {
-                str2 = string.Format("Unknown Condition: {0}", str);
+                text = string.Format("Unknown Condition: {0}", condition);
             }
-            return str2;
+            return text;
         }
 
         public string GetConditionString(int asc, int ascq, int intern)
         {
-            string str2 = null;
-            int num;
-            string str = string.Format("S:{0:X}   Q:{1:X}   I:{2:X}", asc, ascq, intern);
+            string text = null;
+            int i;
+            string condition = string.Format("S:{0:X}   Q:{1:X}   I:{2:X}", asc, ascq, intern);
             // Only the low 24 bits are compared, so the key byte is ignored. Among entries that
             // share asc, ascq and intern, the first one in table order wins.
-            uint num2 = (uint)((((asc * 0x100) + ascq) * 0x100) + intern);
-            for (num = 0; num < ScannerErrors.Length; num++)
+            uint code = (uint)((((asc * 0x100) + ascq) * 0x100) + intern);
+            for (i = 0; i < ScannerErrors.Length; i++)
             {
-                if (num2 == (ScannerErrors[num].code & 0xffffff))
+                if (code == (ScannerErrors[i].code & 0xffffff))
                 {
-                    str2 = string.Format("{0}: {1}", str, ScannerErrors[num].Message);
+                    text = string.Format("{0}: {1}", condition, ScannerErrors[i].Message);
                     break;
                 }
             }
-            if (num == ScannerErrors.Length)
+            if (i == ScannerErrors.Length)
             {
-                str2 = string.Format("Unknown Condition: {0}", str);
+                text = string.Format("Unknown Condition: {0}", condition);
             }
-            return str2;
+            return text;
         }
 
         public string GetConditionString(int key, int asc, int ascq, int intern)
         {
-            int num;
-            string str2 = null;
-            string str = string.Format("K:{0:X}   S:{1:X}   Q:{2:X}   I:{3:X}", key, asc, ascq, intern);
+            int i;
+            string text = null;
+            string condition = string.Format("K:{0:X}   S:{1:X}   Q:{2:X}   I:{3:X}", key, asc, ascq, intern);
             // Packs one byte per field into the full table code. For example, key 5, asc 0x26,
             // ascq 2 and intern 1 give 0x5260201, "Illegal X resolution". The first exact match
             // wins.
-            uint num2 = (uint)((((((key * 0x100) + asc) * 0x100) + ascq) * 0x100) + intern);
-            for (num = 0; num < ScannerErrors.Length; num++)
+            uint code = (uint)((((((key * 0x100) + asc) * 0x100) + ascq) * 0x100) + intern);
+            for (i = 0; i < ScannerErrors.Length; i++)
             {
-                if (num2 == ScannerErrors[num].code)
+                if (code == ScannerErrors[i].code)
                 {
-                    str2 = string.Format("{0}: {1}", str, ScannerErrors[num].Message);
+                    text = string.Format("{0}: {1}", condition, ScannerErrors[i].Message);
                     break;
                 }
             }
-            if (num == ScannerErrors.Length)
+            if (i == ScannerErrors.Length)
             {
-                str2 = string.Format("Unknown Condition: {0}", str);
+                text = string.Format("Unknown Condition: {0}", condition);
             }
-            return str2;
+            return text;
         }
         private string ErrorString;
         public string s_errorMsg;
@@ -246,18 +246,18 @@ namespace DigitizerEngine
             this.mScanSize = SCANSIZE.AutoSize;
             // Film is loaded before the resolution is checked, so a bad resolution still loads
             // film.
-            short num = objFunct.ExeLoadFilm();
-            if (num != 0)
+            short result = objFunct.ExeLoadFilm();
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckScanResolution(resolution);
-            if (num != 0)
+            result = this.CheckScanResolution(resolution);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            if ((num = DigScan.setResolution((ushort)resolution)) != 0)
-                return num;
+            if ((result = DigScan.setResolution((ushort)resolution)) != 0)
+                return result;
             if ((cmdError.ErrorCode = DigScan.initScanner()) != 0)
             {
                 objState.SetNewState(this, ENGINE_STATE.error, cmdError.ErrorMsg("initScanner"));
@@ -265,18 +265,18 @@ namespace DigitizerEngine
             }
             // For this diagnostic call, 6 is the success value, not 0. Any other result is passed
             // back to the caller as the error.
-            num = objFunct.ExeDiag("8D");
-            if (num != 6)
+            result = objFunct.ExeDiag("8D");
+            if (result != 6)
             {
-                return num;
+                return result;
             }
             // The width is the text before the first space in the diagnostic reply. If the reply
             // has no space, IndexOf returns -1 and Remove throws.
-            string str = objFunct.recString.Remove(objFunct.recString.IndexOf(' '), objFunct.recString.Length - objFunct.recString.IndexOf(" "));
-            this.mWidth = (int)Convert.ToUInt32(str.ToString());
+            string width = objFunct.recString.Remove(objFunct.recString.IndexOf(' '), objFunct.recString.Length - objFunct.recString.IndexOf(" "));
+            this.mWidth = (int)Convert.ToUInt32(width);
             // A fixed length of 20 inches at the chosen resolution. This equals the
             // CheckScanLength limit.
-            this.mLength = resolution * 0x14;
+            this.mLength = resolution * 20;
             this.mResolution = resolution;
             this.mXoffset = 0;
             this.mYoffset = 0;
@@ -289,41 +289,41 @@ namespace DigitizerEngine
         public short SetAutoWidthParam(int resolution, double length, double yOffset)
         {
             this.mScanSize = SCANSIZE.AutoWidth;
-            short num = this.CheckScanResolution(resolution);
-            if (num != 0)
+            short result = this.CheckScanResolution(resolution);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckScanLength(length - yOffset);
-            if (num != 0)
+            result = this.CheckScanLength(length - yOffset);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = DigScan.setResolution((ushort)resolution);
-            if (num != 0)
+            result = DigScan.setResolution((ushort)resolution);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
             if ((cmdError.ErrorCode = DigScan.initScanner()) != 0)
             {
                 objState.SetNewState(this, ENGINE_STATE.error, cmdError.ErrorMsg("initScanner"));
                 return cmdError.ErrorCode;
             }
-            num = objFunct.ExeDiag("8D");
-            if (num != 6)
+            result = objFunct.ExeDiag("8D");
+            if (result != 6)
             {
-                return num;
+                return result;
             }
-            string str = objFunct.recString.Remove(objFunct.recString.IndexOf(' '), objFunct.recString.Length - objFunct.recString.IndexOf(" "));
+            string width = objFunct.recString.Remove(objFunct.recString.IndexOf(' '), objFunct.recString.Length - objFunct.recString.IndexOf(" "));
             // Rounds the width down to a multiple of 4 pixels. For example, 1023 becomes 1020.
-            this.mWidth = ((int)Convert.ToUInt32(str.ToString())) / 4 << 2;
-            float num2 = resolution;
+            this.mWidth = ((int)Convert.ToUInt32(width)) / 4 << 2;
+            float dpi = resolution;
             // Inches times dpi, truncated toward zero. For example, 10.5 inches at 300 dpi gives
             // 3150 lines.
-            this.mLength = (int)(((float)length) * num2);
+            this.mLength = (int)(((float)length) * dpi);
             this.mResolution = resolution;
             this.mXoffset = 0;
-            this.mYoffset = (int)(((float)yOffset) * num2);
+            this.mYoffset = (int)(((float)yOffset) * dpi);
             this.mScanmode = 0;
             this.mImageDescription = this.mImageDescription + "Auto width, ";
             return this.SendScanParameter();
@@ -332,29 +332,29 @@ namespace DigitizerEngine
         public short SetAutoLengthParam(int resolution, double width, double xOffset)
         {
             this.mScanSize = SCANSIZE.AutoLength;
-            short num = objFunct.ExeLoadFilm();
-            if (num != 0)
+            short result = objFunct.ExeLoadFilm();
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckScanResolution(resolution);
-            if (num != 0)
+            result = this.CheckScanResolution(resolution);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckScanWidth(width - xOffset);
-            if (num != 0)
+            result = this.CheckScanWidth(width - xOffset);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            float num2 = resolution;
+            float dpi = resolution;
             // The width is rounded to a multiple of 4 from the full width. The check above uses
             // width minus xOffset.
-            this.mWidth = ((int)(((float)width) * num2)) / 4 << 2;
+            this.mWidth = ((int)(((float)width) * dpi)) / 4 << 2;
             // A fixed length of 18 inches at the chosen resolution.
-            this.mLength = resolution * 0x12;
+            this.mLength = resolution * 18;
             this.mResolution = resolution;
-            this.mXoffset = (int)(((float)xOffset) * num2);
+            this.mXoffset = (int)(((float)xOffset) * dpi);
             this.mYoffset = 0;
             this.mScanmode = 1;
             this.mImageDescription = this.mImageDescription + "Auto length, ";
@@ -364,27 +364,27 @@ namespace DigitizerEngine
         public short SetManualSizeParam(int resolution, double width, double length, double xOffset, double yOffset)
         {
             this.mScanSize = SCANSIZE.ManualSize;
-            short num = this.CheckScanResolution(resolution);
-            if (num != 0)
+            short result = this.CheckScanResolution(resolution);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckScanWidth(width - xOffset);
-            if (num != 0)
+            result = this.CheckScanWidth(width - xOffset);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckScanLength(length - yOffset);
-            if (num != 0)
+            result = this.CheckScanLength(length - yOffset);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            float num2 = resolution;
-            this.mWidth = ((int)(((float)width) * num2)) / 4 << 2;
-            this.mLength = (int)(((float)length) * num2);
+            float dpi = resolution;
+            this.mWidth = ((int)(((float)width) * dpi)) / 4 << 2;
+            this.mLength = (int)(((float)length) * dpi);
             this.mResolution = resolution;
-            this.mXoffset = (int)(((float)xOffset) * num2);
-            this.mYoffset = (int)(((float)yOffset) * num2);
+            this.mXoffset = (int)(((float)xOffset) * dpi);
+            this.mYoffset = (int)(((float)yOffset) * dpi);
             this.mScanmode = 0;
             this.mImageDescription = this.mImageDescription + "Manual size, ";
             return this.SendScanParameter();
@@ -393,9 +393,9 @@ namespace DigitizerEngine
         private short CheckScanResolution(int resolution)
         {
             // Both axes are checked against the Y resolution list only.
-            foreach (object obj2 in objCap.Yresolution.ToArray())
+            foreach (object value in objCap.Yresolution.ToArray())
             {
-                if (resolution == Convert.ToInt16(obj2))
+                if (resolution == Convert.ToInt16(value))
                 {
                     return 0;
                 }
@@ -430,15 +430,15 @@ namespace DigitizerEngine
 
         public short SetScanOptionParam(int bitdepth, LUTTABLE luttable, double iTime)
         {
-            short num = this.CheckScanBitdept(bitdepth);
-            if (num != 0)
+            short result = this.CheckScanBitdept(bitdepth);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckLutTable(luttable);
-            if (num != 0)
+            result = this.CheckLutTable(luttable);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
             this.Bitdepth = bitdepth;
             this.mLuttable = luttable;
@@ -457,7 +457,7 @@ namespace DigitizerEngine
             {
                 this.mMaxValue = 0xfff;
             }
-            else if (bitdepth == 0x10)
+            else if (bitdepth == 16)
             {
                 this.mMaxValue = 0xffff;
             }
@@ -467,15 +467,15 @@ namespace DigitizerEngine
 
         public short SetScanOptionParam(int bitdepth, LUTTABLE luttable)
         {
-            short num = this.CheckScanBitdept(bitdepth);
-            if (num != 0)
+            short result = this.CheckScanBitdept(bitdepth);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            num = this.CheckLutTable(luttable);
-            if (num != 0)
+            result = this.CheckLutTable(luttable);
+            if (result != 0)
             {
-                return num;
+                return result;
             }
             this.Bitdepth = bitdepth;
             this.mLuttable = luttable;
@@ -489,7 +489,7 @@ namespace DigitizerEngine
             {
                 this.mMaxValue = 0xfff;
             }
-            else if (bitdepth == 0x10)
+            else if (bitdepth == 16)
             {
                 this.mMaxValue = 0xffff;
             }
@@ -499,9 +499,9 @@ namespace DigitizerEngine
 
         public short CheckScanBitdept(int bitdepth)
         {
-            foreach (object obj2 in objCap.Bitdepth.ToArray())
+            foreach (object depth in objCap.Bitdepth.ToArray())
             {
-                if (bitdepth == Convert.ToInt16(obj2))
+                if (bitdepth == Convert.ToInt16(depth))
                 {
                     return 0;
                 }
@@ -513,43 +513,43 @@ namespace DigitizerEngine
 
         public short CheckLutTable(LUTTABLE table)
         {
-            string str = null;
-            // If Tables is empty, str stays null and the message shows an empty table name.
-            foreach (object obj2 in objInfo.Tables.ToArray())
+            string name = null;
+            // If Tables is empty, name stays null and the message shows an empty table name.
+            foreach (object entry in objInfo.Tables.ToArray())
             {
-                str = Enum.GetName(typeof(LUTTABLE), table);
-                if (str == obj2.ToString())
+                name = Enum.GetName(typeof(LUTTABLE), table);
+                if (name == entry.ToString())
                 {
                     return 0;
                 }
             }
-            Console.Error.WriteLine(string.Format("Scan table {0} is not in the scan table list", str));
-            objState.SetNewState(this, ENGINE_STATE.error, string.Format("Scan table {0} is not in the scan table list", str));
+            Console.Error.WriteLine(string.Format("Scan table {0} is not in the scan table list", name));
+            objState.SetNewState(this, ENGINE_STATE.error, string.Format("Scan table {0} is not in the scan table list", name));
             return 9;
         }
 
         private short SendScanParameter()
         {
-            short num = objFunct.WaitDigitizerReady();
-            if (num != 0)
+            short result = objFunct.WaitDigitizerReady();
+            if (result != 0)
             {
-                return num;
+                return result;
             }
-            if ((num = DigScan.setResolution((ushort)this.mResolution)) != 0)
-                return num;
+            if ((result = DigScan.setResolution((ushort)this.mResolution)) != 0)
+                return result;
             // Casting to ushort wraps negative or oversized values instead of rejecting them.
-            if ((num = DigScan.setOffset((ushort)this.mXoffset, (ushort)this.mYoffset)) != 0)
-                return num;
-            if ((num = DigScan.setPixelSize((ushort)this.mWidth, (ushort)this.mLength)) != 0)
-                return num;
+            if ((result = DigScan.setOffset((ushort)this.mXoffset, (ushort)this.mYoffset)) != 0)
+                return result;
+            if ((result = DigScan.setPixelSize((ushort)this.mWidth, (ushort)this.mLength)) != 0)
+                return result;
             // The setScanMode result is returned only if initScanner then succeeds.
-            num = DigScan.setScanMode(this.mScanmode);
+            result = DigScan.setScanMode(this.mScanmode);
             if ((cmdError.ErrorCode = DigScan.initScanner()) != 0)
             {
                 objState.SetNewState(this, ENGINE_STATE.error, cmdError.ErrorMsg("initScanner"));
                 return cmdError.ErrorCode;
             }
-            return num;
+            return result;
         }
 
         private short SendScanOptionParameter()
@@ -571,21 +571,21 @@ namespace DigitizerEngine
                 this.mItime = Convert.ToDouble(objInfo.CurExposure) * 10.0;
             }
             // Only the low 16 bits of the scaled line time are sent.
-            short num = DigScan.setLineTime((ushort)((uint)this.mItime & 0xffff));
-            if (num != 0)
+            short result = DigScan.setLineTime((ushort)((uint)this.mItime & 0xffff));
+            if (result != 0)
             {
-                return num;
+                return result;
             }
             // The stored exposure is updated and normalization run only when Seed equals "0xA2".
             // Otherwise the new line time is sent but CurExposure keeps its old value.
             if ((Convert.ToDouble(objInfo.CurExposure) * 10.0) != this.mItime)
             {
-                double num2 = this.mItime / 10.0;
+                double exposure = this.mItime / 10.0;
                 if (objInfo.Seed == "0xA2")
                 {
                     objState.SetNewState(this, ENGINE_STATE.normalize, "Digitizer is preparing due to exposure changed");
                     objFunct.ExeDiag("82 0");
-                    objInfo.CurExposure = Convert.ToString(num2);
+                    objInfo.CurExposure = Convert.ToString(exposure);
                 }
             }
             return 0;

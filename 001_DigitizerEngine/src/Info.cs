@@ -77,7 +77,7 @@ namespace DigitizerEngine
         /// </summary>
         public void DigitizerModel()
         {
-            Capability ins = Capability.Instance;
+            Capability cap = Capability.Instance;
             if( hw == "110" || hw == "111" || hw == "111" || hw == "112" || hw == "113" || hw == "114")
             {
                 // Bands are tested from the highest down and each covers 10000 serial numbers, so
@@ -86,28 +86,28 @@ namespace DigitizerEngine
                 {
                     // Only a width of exactly 14.0 gives the "None CAD" variant; any other width
                     // gives the CAD variant.
-                    if( ins.RealFullWidth == 14.0)
+                    if( cap.RealFullWidth == 14.0)
                         model = "P157 None CAD";
                     else
                         model = "P157 CAD";
                 }
                 else if( Convert.ToInt32(serialNo) >= 330000)
                 {
-                    if( ins.RealFullWidth == 14.0)
+                    if( cap.RealFullWidth == 14.0)
                         model = "P154 None CAD Phase 4";
                     else
                         model = "P154 CAD Phase 4";
                 }
                 else if( Convert.ToInt32(serialNo) >= 320000)
                 {
-                    if( ins.RealFullWidth == 14.0)
+                    if( cap.RealFullWidth == 14.0)
                         model = "P154 None CAD Phase 3";
                     else
                         model = "P154 CAD Phase 3";
                 }
                 else if( Convert.ToInt32(serialNo) >= 310000)
                 {
-                    if( ins.RealFullWidth == 14.0)
+                    if( cap.RealFullWidth == 14.0)
                         model = "P154 None CAD Phase 2";
                     else
                     {
@@ -123,7 +123,7 @@ namespace DigitizerEngine
                 }
                 else if( Convert.ToInt32(serialNo) >= 300000)
                 {
-                    if( ins.RealFullWidth == 14.0)
+                    if( cap.RealFullWidth == 14.0)
                         model = "P152 None CAD";
                     else
                         model = "P152 CAD";

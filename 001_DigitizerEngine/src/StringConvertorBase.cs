@@ -13,11 +13,11 @@ namespace DigitizerEngine
         /// <summary>
         /// VECTOR(HGLOBAL)*
         /// </summary>
-        unsafe protected std.y* m_vec_hglobal;
+        unsafe protected std.vector* m_vec_hglobal;
         /// <summary>
         /// VECTOR(REGULARBSTR)*
         /// </summary>
-        unsafe protected std.y* m_vec_bstr;
+        unsafe protected std.vector* m_vec_bstr;
 	protected unsafe char* m_CharPtr;
 	protected int m_nLen;
         #endregion
@@ -135,7 +135,7 @@ namespace DigitizerEngine
     // HGLOBAL memory, created empty.
     namespace std
     {
-        internal struct y
+        internal struct vector
         {
             public IntPtr first;
             public IntPtr last;
@@ -144,17 +144,17 @@ namespace DigitizerEngine
 
         internal static class vector_hglobal
         {
-            unsafe public static y* create()
+            unsafe public static vector* create()
             {
-                y* v = (y*)Marshal.AllocHGlobal(sizeof(y));
-                *v = new y();
+                vector* v = (vector*)Marshal.AllocHGlobal(sizeof(vector));
+                *v = new vector();
                 return v;
             }
         }
 
         internal static class vector_bstr
         {
-            unsafe public static y* create()
+            unsafe public static vector* create()
             {
                 return vector_hglobal.create();
             }
