@@ -103,7 +103,6 @@ namespace DigitizerEngine
 		#region Write the scan-in image buffer to the file
 		public bool WriteImageBuffer(int readCount, int startIndex)
 		{
-			Exception except = null;
 
 			Console.WriteLine("Write buffer length = {0}", readCount);
 			try
@@ -112,10 +111,9 @@ namespace DigitizerEngine
 			}
 			catch(Exception e)
 			{
-				except = e;
 				
 				Console.Error.WriteLine(	"DigitizerEngine::Tiff::WriteImageBuffer: {0}",
-											except.Message	);
+											e.Message	);
 				return false;
 			}
 			return true;
@@ -124,7 +122,6 @@ namespace DigitizerEngine
 		#region Private Function
 		private void CloseImage()
 		{
-			Exception except = null;
 			Scan scan = null;
 
 			try
@@ -136,9 +133,8 @@ namespace DigitizerEngine
 			}
 			catch(Exception e)
 			{
-				except = e;
 				Console.Error.WriteLine(	"DigitizerEngine::Bmp::CloseImage: {0}",
-											except.Message	);
+											e.Message	);
 			}
 		}
 		#endregion

@@ -125,7 +125,7 @@ namespace DigitizerEngine
 			Info info = Info.Instance;
 			string corePasswd;
 
-			corePasswd = password + (string) info.ExtPassword;
+			corePasswd = password + info.ExtPassword;
 			return SendPassword(corePasswd);
 		}
 
@@ -134,7 +134,7 @@ namespace DigitizerEngine
 			Info info = Info.Instance;
 			string extPasswd;
 
-			extPasswd = (string)info.CorePassword + password;
+			extPasswd = info.CorePassword + password;
 			return SendPassword(extPasswd);
 		}
 	}

@@ -119,7 +119,6 @@ namespace DigitizerEngine
 		{
 			uint	offset;
 
-			Exception except = null;
 			Scan scan = Scan.Instance;
 			// Scan buffer sized bytes-per-sample times width times length, e.g. 2 * 1000 * 1500 =
 			// 3,000,000 bytes for 16-bit samples.
@@ -263,8 +262,7 @@ namespace DigitizerEngine
 			}
 			catch(Exception e)
 			{
-				except = e;
-				Console.Error.WriteLine("DigitizerEngine::Tiff::Create: {0}",	except.Message);
+				Console.Error.WriteLine("DigitizerEngine::Tiff::Create: {0}",	e.Message);
 				this .CloseImage();
 				return false;
 			}		
@@ -298,7 +296,6 @@ namespace DigitizerEngine
 		{
 			uint		offset;
 			FileStream	fs;
-			Exception	except = null;
 
 			try
 			{
@@ -321,7 +318,7 @@ namespace DigitizerEngine
 					short nDirEnties = this.imageReader.ReadInt16();
 					offset = (uint)this.mNextOffset + sizeof(ushort);
 					
-					for (int i = 0; i < (int)nDirEnties; ++i)
+					for (int i = 0; i < nDirEnties; ++i)
 					{
 						this.ReadTifTag(offset);
 						offset += 12; // size of one directory entry
@@ -356,9 +353,8 @@ namespace DigitizerEngine
 			}
 			catch(Exception e)
 			{
-				except = e;
 				Console.Error.WriteLine(	"DigitizerEngine::Tiff::Read: {0}",
-											except.Message	);
+											e.Message	);
 				this.CloseImage();
 				return false;
 			}
@@ -457,7 +453,6 @@ namespace DigitizerEngine
 
 		public bool WriteImageBuffer(int readCount, int startIndex)
 		{
-			Exception except = null;
 			
 			Console.WriteLine("Write buffer length = {0}", readCount);
 
@@ -468,10 +463,9 @@ namespace DigitizerEngine
 			}
 			catch(Exception e)
 			{
-				except = e;
 				
 				Console.Error.WriteLine(	"DigitizerEngine::Tiff::WriteImageBuffer: {0}",
-											except.Message	);
+											e.Message	);
 				return false;
 			}
 			return true;
@@ -561,7 +555,7 @@ namespace DigitizerEngine
 		/// </summary>
 		private void UpdateScanBuffer(object sender, ScanBufferEventArgs e)
 		{
-			this.WriteImageBuffer((int)e.mReadCount, (int)e.mStartIndex);
+			this.WriteImageBuffer((int)e.mReadCount, e.mStartIndex);
 		}
 
 		#region Property
