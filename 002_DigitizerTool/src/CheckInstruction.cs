@@ -33,7 +33,7 @@ namespace Digitizer_Tool
         //
         public override bool Execute()
         {
-            bool m_bPassFail = true;
+            bool pass = true;
 
             // Cleared on every run so a pass never reports the message left from an earlier
             // failure.
@@ -50,10 +50,10 @@ namespace Digitizer_Tool
                 FileInfo file = new FileInfo(filename);
                 if (!file.Exists)
                 {
-                    m_bPassFail = false;
+                    pass = false;
 
                     subMessage =
-                        GenerateMessage("File", filename, "does not exist.", m_bPassFail);
+                        GenerateMessage("File", filename, "does not exist.", pass);
                 }
             }// Verify if a field character is invalid or not
             else if (Param.Check == CheckValue.COUNT)
@@ -62,20 +62,20 @@ namespace Digitizer_Tool
                 // no detail text is shown for it.
                 if (Param.Item.Length != Param.Value) // Check if the nubers of characters entered is invalid or not
                 {
-                    m_bPassFail = false;
+                    pass = false;
 
                     if( Param.Item != "?" )
                         subMessage =
                             GenerateMessage("Number of characters enter ", "\"" + Param.Item + "\"",
-                                            "is invalid.", m_bPassFail);
+                                            "is invalid.", pass);
                 }
                 else  // Check if the characters entered are invalid or not
                 {
-                    bool inValid = false;
+                    bool matched = false;
                     string itemName = Param.Item;
 
                     if (Param.Valid.Count == 0)
-                        inValid = true;
+                        matched = true;
                     else
                     {
                         // The Valid rules match the last characters of the entry. For example,
@@ -93,34 +93,34 @@ namespace Digitizer_Tool
                             foreach (string cval in itemList)
                             {
                                 // If the rule string has no entries, the loop never runs and
-                                // inValid keeps its previous value (false on the first rule), so
+                                // matched keeps its previous value (false on the first rule), so
                                 // the check fails.
                                 if (itemName[i + offset] == cval[0])
                                 {
-                                    inValid = true;
+                                    matched = true;
                                     break;
                                 }
                                 else
-                                    inValid = false;
+                                    matched = false;
                             }
 
                             // Stops at the first position that has no match, and the whole entry
                             // is reported as invalid.
-                            if (!inValid)
+                            if (!matched)
                                 break;
                         }
                     }
 
-                    if (!inValid)
+                    if (!matched)
                     {
-                        m_bPassFail = false;
+                        pass = false;
                         subMessage =
-                            GenerateMessage("characters enter ", string.Format("\"{0}\"", itemName), "are invalid.", m_bPassFail);
+                            GenerateMessage("characters enter ", string.Format("\"{0}\"", itemName), "are invalid.", pass);
                     }
                 }
             }
 
-            CheckValidMessage(m_bPassFail);
+            CheckValidMessage(pass);
 
             // Always returns true, even when the check fails; the failure is passed on through
             // passResult and the event raised above.

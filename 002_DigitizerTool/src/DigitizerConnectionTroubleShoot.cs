@@ -37,8 +37,8 @@ namespace Digitizer_Tool {
         public DigitizerConnectionTroubleShoot() {
             InitializeComponent();
 
-            EngineState m_state = EngineState.Instance;
-            m_state.UpdateState += new EngineState.StateEventHandler(this.UpdateState);         
+            EngineState engineState = EngineState.Instance;
+            engineState.UpdateState += new EngineState.StateEventHandler(this.UpdateState);         
         }
 
         /// <summary>

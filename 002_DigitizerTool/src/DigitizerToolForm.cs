@@ -46,7 +46,7 @@ namespace Digitizer_Tool
         [DllImport("user32.dll")]
         public static extern bool ReleaseCapture();
         [DllImport("user32.dll")]
-        public static extern int GetSystemMetrics(int abc);
+        public static extern int GetSystemMetrics(int nIndex);
         [DllImport("gdi32.dll")]
         private static extern bool BitBlt(IntPtr hdcDest, int nXDest, int nYDest, int nWidth, int nHeight, IntPtr hdcSrc, int nXSrc, int nYSrc, int dwRop);
         [DllImport("user32.dll")]
@@ -60,7 +60,7 @@ namespace Digitizer_Tool
         public const int SM_CYSCREEN = 1;
         public const int WM_NCLBUTTONDOWN = 161;
         public const int HT_CAPTION = 2;
-        private bool mailSeverExit = true;
+        private bool mailServerExists = true;
         private RECT rtDesktop;
         public Size desktopSize;
         private StringCollection mainMessageList = new StringCollection();
@@ -73,8 +73,8 @@ namespace Digitizer_Tool
         private Panel panelMain;
         private Label digitizerSN;
         private Label digitizerModel;
-        private Label lable5;
-        private Label lable3;
+        private Label labelSerialNumber;
+        private Label labelModel;
         private Panel panelTask;
         private Panel panelMsg;
         private MessageCtrl mainMessageCtrl;
@@ -199,8 +199,8 @@ namespace Digitizer_Tool
             this.panelTask = new System.Windows.Forms.Panel();
             this.digitizerSN = new System.Windows.Forms.Label();
             this.digitizerModel = new System.Windows.Forms.Label();
-            this.lable5 = new System.Windows.Forms.Label();
-            this.lable3 = new System.Windows.Forms.Label();
+            this.labelSerialNumber = new System.Windows.Forms.Label();
+            this.labelModel = new System.Windows.Forms.Label();
             this.panelMsg = new System.Windows.Forms.Panel();
             this.rtbMedTech = new Digitizer_Tool.Support_Tool.SyntaxRichTextBox(this.components);
             this.listSubMessage = new System.Windows.Forms.ListBox();
@@ -274,8 +274,8 @@ namespace Digitizer_Tool
             this.panelMain.Controls.Add(this.panelTask);
             this.panelMain.Controls.Add(this.digitizerSN);
             this.panelMain.Controls.Add(this.digitizerModel);
-            this.panelMain.Controls.Add(this.lable5);
-            this.panelMain.Controls.Add(this.lable3);
+            this.panelMain.Controls.Add(this.labelSerialNumber);
+            this.panelMain.Controls.Add(this.labelModel);
             this.panelMain.Controls.Add(this.panelMsg);
             this.panelMain.Controls.Add(this.resetForm);
             this.panelMain.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -315,27 +315,27 @@ namespace Digitizer_Tool
             this.digitizerModel.Size = new System.Drawing.Size(0, 16);
             this.digitizerModel.TabIndex = 11;
             // 
-            // lable5
+            // labelSerialNumber
             // 
-            this.lable5.AutoSize = true;
-            this.lable5.Font = new System.Drawing.Font("Verdana", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lable5.ForeColor = System.Drawing.Color.White;
-            this.lable5.Location = new System.Drawing.Point(4, 30);
-            this.lable5.Name = "lable5";
-            this.lable5.Size = new System.Drawing.Size(103, 16);
-            this.lable5.TabIndex = 10;
-            this.lable5.Text = "Serial number:";
+            this.labelSerialNumber.AutoSize = true;
+            this.labelSerialNumber.Font = new System.Drawing.Font("Verdana", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelSerialNumber.ForeColor = System.Drawing.Color.White;
+            this.labelSerialNumber.Location = new System.Drawing.Point(4, 30);
+            this.labelSerialNumber.Name = "labelSerialNumber";
+            this.labelSerialNumber.Size = new System.Drawing.Size(103, 16);
+            this.labelSerialNumber.TabIndex = 10;
+            this.labelSerialNumber.Text = "Serial number:";
             // 
-            // lable3
+            // labelModel
             // 
-            this.lable3.AutoSize = true;
-            this.lable3.Font = new System.Drawing.Font("Verdana", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lable3.ForeColor = System.Drawing.Color.White;
-            this.lable3.Location = new System.Drawing.Point(4, 8);
-            this.lable3.Name = "lable3";
-            this.lable3.Size = new System.Drawing.Size(52, 16);
-            this.lable3.TabIndex = 9;
-            this.lable3.Text = "Model:";
+            this.labelModel.AutoSize = true;
+            this.labelModel.Font = new System.Drawing.Font("Verdana", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelModel.ForeColor = System.Drawing.Color.White;
+            this.labelModel.Location = new System.Drawing.Point(4, 8);
+            this.labelModel.Name = "labelModel";
+            this.labelModel.Size = new System.Drawing.Size(52, 16);
+            this.labelModel.TabIndex = 9;
+            this.labelModel.Text = "Model:";
             // 
             // panelMsg
             // 
@@ -618,7 +618,6 @@ namespace Digitizer_Tool
             System.Drawing.Point loc = Settings.Default.WindowLocation;
             Location = loc;
 
-            string appDir = Settings.Default.LastAttachment;
             // Removes the executable file name to leave the folder with a trailing backslash.
             // PackageInstruction.xml is appended directly to it, so this depends on the executable
             // keeping exactly that file name.
@@ -725,7 +724,7 @@ namespace Digitizer_Tool
             int index = Convert.ToInt16(mainTask);
             mainTaskDetail = Settings.Default.MainTask[index];
             Text = mainTaskDetail;
-            appTitle.SetTitle = Assembly.GetExecutingAssembly().GetName().FullName.ToString();
+            appTitle.SetTitle = Assembly.GetExecutingAssembly().GetName().FullName;
             // Test for application is idle
             ApplicationIdleTimer.ApplicationIdle += new ApplicationIdleTimer.ApplicationIdleEventHandler(App_Idle);
             // When the application is idle, call Idle_Count
@@ -1217,8 +1216,8 @@ namespace Digitizer_Tool
                 panelTask.Enabled = true;
                 ShowContactFormButton = true;
 
-                // mailSeverExit comes from the MAPI check in Load.
-                if (mailSeverExit)
+                // mailServerExists comes from the MAPI check in Load.
+                if (mailServerExists)
                 {
                     SubMessageList = "Click the Contact Form button below.";
                     SubMessageList = "Complete the form and email to service@support.example.";
@@ -1264,22 +1263,21 @@ namespace Digitizer_Tool
         private void DigitizerToolForm_Load(object sender, EventArgs e)
         {
             // Load the instruction sets from the xml file
-            XmlSerializer desTool = null;
-            XmlTextReader writer = null;
+            XmlSerializer serializer = null;
+            XmlTextReader reader = null;
             try
             {
                 MainMessage = mainMessageList[0];
-                CultureInfo newCulture = new CultureInfo("en-US");
                 // This must precede deserialisation and any firmware Id parsing, so that decimal
                 // values read with a dot regardless of the user's regional settings.
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US", false);
 
-                desTool = new System.Xml.Serialization.XmlSerializer(typeof(Digitizer));
-                writer = new System.Xml.XmlTextReader(Settings.Default.AppDirectory + "PackageInstruction.xml");
+                serializer = new System.Xml.Serialization.XmlSerializer(typeof(Digitizer));
+                reader = new System.Xml.XmlTextReader(Settings.Default.AppDirectory + "PackageInstruction.xml");
                 // With no resolver, the reader does not fetch external entities or DTDs referenced
                 // by the instruction file.
-                writer.XmlResolver = null;
-                digitizer = (Digitizer)desTool.Deserialize(writer);
+                reader.XmlResolver = null;
+                digitizer = (Digitizer)serializer.Deserialize(reader);
                 MainMessage = mainMessageList[1];
 
                 EngineState current = EngineState.Instance;
@@ -1293,7 +1291,7 @@ namespace Digitizer_Tool
                 SubMessageList = ex.InnerException.Message;
                 MessageBox.Show(SubMessageList);
             }
-            finally { if (writer != null) writer.Close(); }
+            finally { if (reader != null) reader.Close(); }
 
             Cursor = Cursors.Default;
             Splash.Fadeout();
@@ -1308,7 +1306,7 @@ namespace Digitizer_Tool
             { }
             finally    { if (lRet == 0) MAPIUninitialize(); }
 
-            if (lRet != 0) mailSeverExit = false;
+            if (lRet != 0) mailServerExists = false;
         }
 
         private void DigitizerToolForm_Move(object sender, EventArgs e)
@@ -1467,7 +1465,7 @@ namespace Digitizer_Tool
             pdf.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
             Report.ShellOpen(pdf);
 
-            if (mailSeverExit)
+            if (mailServerExists)
                 OnSendReport(this, null);
             else
                 OnOpenReport(this, null);

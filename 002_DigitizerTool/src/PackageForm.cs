@@ -301,7 +301,7 @@ namespace Digitizer_Tool
             {
                 // Only the exact, case-sensitive string "yes" marks an instruction as
                 // display-only.
-                bool displayOnly = instruction.DisplayOnly == "yes" ? true : false;
+                bool displayOnly = instruction.DisplayOnly == "yes";
 
                 foreach (InstructionParam param in instruction.Param)
                 {

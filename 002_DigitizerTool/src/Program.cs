@@ -19,7 +19,6 @@ namespace Digitizer_Tool
         [STAThread]
         private static void Main()
         {
-            new System.Globalization.CultureInfo("en-US");
             // Pins the thread culture to en-US and ignores the operator's regional overrides, so
             // number and date formats are the same on every PC.
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US", false);
@@ -29,11 +28,11 @@ namespace Digitizer_Tool
             Application.SetCompatibleTextRenderingDefault(false);
 
             // Holds "ok", or the name of the first missing file.
-            string currentDir = ValidDllExistance();
+            string missingFile = ValidDllExistance();
 
-            if (currentDir != "ok")
+            if (missingFile != "ok")
             {
-                sErrorMessage = currentDir + " was not found.  Re-installing the application may fix the problem.";
+                sErrorMessage = missingFile + " was not found.  Re-installing the application may fix the problem.";
                 MessageBox.Show(sErrorMessage,
                                 "Film Digitizer Tools",
                                 MessageBoxButtons.OK,

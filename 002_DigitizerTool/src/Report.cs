@@ -262,12 +262,12 @@ namespace Digitizer_Tool
 
                 try
                 {
-                    XmlTextReader _readDigInfo = new XmlTextReader(attachmentDir + "DigitizerInformation.xml");
-                    _readDigInfo.XmlResolver = null;
+                    XmlTextReader readDigInfo = new XmlTextReader(attachmentDir + "DigitizerInformation.xml");
+                    readDigInfo.XmlResolver = null;
                     DataSet dsDigInfo = new DataSet();
 
-                    dsDigInfo.ReadXml(_readDigInfo);
-                    _readDigInfo.Close();
+                    dsDigInfo.ReadXml(readDigInfo);
+                    readDigInfo.Close();
 
                     ds.Merge(dsDigInfo);
                 }
